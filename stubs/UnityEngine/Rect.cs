@@ -1,0 +1,95 @@
+// Stand-in for the Unity engine (UnityEngine): the Rect value type (x, y, width, height).
+// Not the real engine.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Rect : IEquatable<Rect>
+	{
+		float mX;
+		float mY;
+		float mWidth;
+		float mHeight;
+
+		public Rect(float x, float y, float width, float height)
+		{
+			mX = x;
+			mY = y;
+			mWidth = width;
+			mHeight = height;
+		}
+
+		public float x { get { return mX; } set { mX = value; } }
+		public float y { get { return mY; } set { mY = value; } }
+		public float width { get { return mWidth; } set { mWidth = value; } }
+		public float height { get { return mHeight; } set { mHeight = value; } }
+
+		public Vector2 position
+		{
+			get { return new Vector2(mX, mY); }
+			set { mX = value.x; mY = value.y; }
+		}
+
+		public Vector2 size
+		{
+			get { return new Vector2(mWidth, mHeight); }
+			set { mWidth = value.x; mHeight = value.y; }
+		}
+
+		public Vector2 center { get { return new Vector2(mX + mWidth / 2f, mY + mHeight / 2f); } }
+
+		/// <summary>Setting xMin keeps xMax where it is (likewise for the other edges).</summary>
+		public float xMin
+		{
+			get { return mX; }
+			set { float oldXMax = xMax; mX = value; mWidth = oldXMax - mX; }
+		}
+
+		public float yMin
+		{
+			get { return mY; }
+			set { float oldYMax = yMax; mY = value; mHeight = oldYMax - mY; }
+		}
+
+		public float xMax
+		{
+			get { return mX + mWidth; }
+			set { mWidth = value - mX; }
+		}
+
+		public float yMax
+		{
+			get { return mY + mHeight; }
+			set { mHeight = value - mY; }
+		}
+
+		/// <summary>True when point lies inside (min edges included, max edges excluded).</summary>
+		public bool Contains(Vector2 point)
+		{
+			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+		}
+
+		public bool Contains(Vector3 point)
+		{
+			return Contains(new Vector2(point.x, point.y));
+		}
+
+		public static bool operator ==(Rect a, Rect b)
+		{
+			return a.mX == b.mX && a.mY == b.mY && a.mWidth == b.mWidth && a.mHeight == b.mHeight;
+		}
+
+		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
+
+		public bool Equals(Rect other) { return this == other; }
+		public override bool Equals(object other) { return other is Rect && Equals((Rect)other); }
+		public override int GetHashCode() { return mX.GetHashCode() ^ (mWidth.GetHashCode() << 2) ^ (mY.GetHashCode() >> 2) ^ (mHeight.GetHashCode() >> 1); }
+
+		public override string ToString()
+		{
+			return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})",
+				mX, mY, mWidth, mHeight);
+		}
+	}
+}
