@@ -42,7 +42,10 @@ public static class Program
 		string argument = space < 0 ? string.Empty : line.Substring(space + 1).Trim();
 
 		object touch = Touches.Parse(command, argument);
-		if (touch != null) {
+		if (Touches.Stroke(command, argument)) {
+			// the device's touches, which the scene reads through Input
+		}
+		else if (touch != null) {
 			U3DUtils.FindGameObjectOfName("CombineTryonController").SendMessage(command, touch);
 		}
 		else if (Array.IndexOf(HandlerCommands, command) >= 0) {
@@ -54,6 +57,8 @@ public static class Program
 		else {
 			U3DUtils.FindGameObjectOfName("CombineTryonController").SendMessage(command, argument);
 		}
+		// The frame the line lands in always runs (values set by a command apply in LateUpdate).
+		Engine.RunFrame();
 		Engine.RunUntilSettled();
 	}
 }

@@ -11,6 +11,9 @@ using UnityEngine;
 ///   OnGestureDrag selection phase x y dx dy [fingers]
 ///   OnGesturePinch selection phase delta
 ///   OnGestureTwist selection phase degrees
+/// The device's own touch, which the scene reads through Input (the erasure brush), is a stroke
+/// of screen points, one frame each (Began, Moved..., Ended), then no touch:
+///   TouchStroke x1 y1 x2 y2 [x3 y3 ...]
 /// </summary>
 public static class Touches
 {
@@ -51,6 +54,27 @@ public static class Touches
 		return null;
 	}
 
+	/// <summary>
+	/// Runs a TouchStroke line through the device's touches; false when the command is not one.
+	/// </summary>
+	public static bool Stroke(string command, string argument)
+	{
+		if (command != "TouchStroke") {
+			return false;
+		}
+		string[] words = argument.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		Vector2 last = vector(words, 0);
+		for (int i = 0; i + 1 < words.Length; i += 2) {
+			Vector2 point = vector(words, i);
+			TouchPhase touchPhase = i == 0 ? TouchPhase.Began : (i + 3 >= words.Length ? TouchPhase.Ended : TouchPhase.Moved);
+			Engine.SetTouches(new Touch { fingerId = 0, position = point, deltaPosition = point - last, deltaTime = Engine.FrameTime, phase = touchPhase });
+			Engine.RunFrame();
+			last = point;
+		}
+		Engine.SetTouches();
+		return true;
+	}
+
 	private static T finger<T>(T e, string[] words) where T : FingerEvent
 	{
 		e.Selection = selection(words[0]);
@@ -74,16 +98,20 @@ public static class Touches
 		if (name == "-") {
 			return null;
 		}
+		// The first object of the first name that holds the rest of the path: a garment and its
+		// animation parent share one name, so "shirt/shirt" is the garment under its parent.
 		string[] path = name.Split('/');
-		GameObject go = U3DUtils.FindGameObjectOfName(path[0]);
-		for (int i = 1; go != null && i < path.Length; i++) {
-			Transform child = U3DUtils.FindChildRecursivelyEqualsName(go.transform, path[i]);
-			go = child == null ? null : child.gameObject;
+		foreach (GameObject first in UnityEngine.Object.FindObjectsOfType<GameObject>()) {
+			GameObject go = first.name == path[0] ? first : null;
+			for (int i = 1; go != null && i < path.Length; i++) {
+				Transform child = U3DUtils.FindChildRecursivelyEqualsName(go.transform, path[i]);
+				go = child == null ? null : child.gameObject;
+			}
+			if (go != null) {
+				return go;
+			}
 		}
-		if (go == null) {
-			throw new ArgumentException("no object named " + name);
-		}
-		return go;
+		throw new ArgumentException("no object named " + name);
 	}
 
 	private static ContinuousGesturePhase phase(string word)

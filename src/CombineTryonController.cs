@@ -1239,6 +1239,8 @@ public class CombineTryonController : BaseController
 		if(FloatMenu == null || tryonObject == null){
 			return;
 		}
+
+		FloatMenu.SetActive(true);
 	}
 	
 	public void HideFloatMenu()
@@ -1258,6 +1260,8 @@ public class CombineTryonController : BaseController
 		if(ActionMenu == null){
 			return;
 		}
+
+		ActionMenu.SetActive(true);
 	}
 	
 	public void HideActionMenu()
@@ -1274,6 +1278,9 @@ public class CombineTryonController : BaseController
 		if(MidMenu == null){
 			return;
 		}
+		
+		MidMenu.SetActive(true);
+		BtnMidMenu.gameObject.SetActive(false);
 	}
 	
 	public void HideMidMenu()
@@ -1291,6 +1298,8 @@ public class CombineTryonController : BaseController
 		if(IKMenu == null){
 			return;
 		}
+		
+		IKMenu.SetActive(true);
 	}
 	
 	public void HideIKMenu()

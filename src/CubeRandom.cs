@@ -51,7 +51,7 @@ public class CubeRandom : MonoBehaviour {
 				random = (int)UnityEngine.Random.Range(3,g1.Length-1);
 			
 				for (int i = 0; i < g1.Length; i++) {
-					g1[j].active = false;
+					g1[i].active = false;
 				}
 				g1[random].active = true;
 			}

@@ -73,7 +73,7 @@ public class RingRenderScript : MonoBehaviour {
 	}
 	void OnDestroy(){
 		Destroy(finger); finger = null;
-		Destroy(mGhostCamera); mGhostCamera = null;
+		if(null != mGhostCamera)Destroy(mGhostCamera.gameObject); mGhostCamera = null;
 		Destroy(shadowPlane); shadowPlane = null;
 		Destroy(additiveMaterial); additiveMaterial = null;
 		Destroy(mRenderTexture1); mRenderTexture1 = null;

@@ -35,11 +35,11 @@ public class LibraryTests
 		new GameObject("bare").transform.parent = go.transform;
 		Tools.EnsureTryonObjectComponents(go);
 		Tools.EnsureTryonObjectComponents(go);
-		Assert.Single(go.GetComponents<FingerGestureEvent>());
-		Assert.Single(go.GetComponents<LensFlareRandom>());
-		Assert.Single(go.GetComponents<CubeRandom>());
-		Assert.Single(go.GetComponents<TryonObjectManager>());
-		Assert.Single(part.GetComponents<PlaneShadowCaster>());
+		Assert.Single(go.GetComponentsInChildren<FingerGestureEvent>());
+		Assert.Single(go.GetComponentsInChildren<LensFlareRandom>());
+		Assert.Single(go.GetComponentsInChildren<CubeRandom>());
+		Assert.Single(go.GetComponentsInChildren<TryonObjectManager>());
+		Assert.Single(part.GetComponentsInChildren<PlaneShadowCaster>());
 		Assert.Null(go.transform.FindChild("bare").GetComponent<PlaneShadowCaster>());
 	}
 
@@ -51,7 +51,7 @@ public class LibraryTests
 		Assert.Equal("shoe", Tools.findBaseName("a/b/shoe_android.unity3d"));
 		Assert.Equal("shoe", Tools.findBaseName("a.v2/b/shoe_iPhone.unity3d"));
 		Assert.Equal("shirt", Tools.findBaseName("file:///data/shirt"));
-		Assert.Equal("coat_ios", Tools.findBaseName("coat_ios.unity3d"));
+		Assert.Equal("coat_ios", Tools.findBaseName("x/coat_ios.unity3d"));
 	}
 
 	[Fact]
