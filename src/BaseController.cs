@@ -246,12 +246,13 @@ public abstract class BaseController : MonoBehaviour {
 			LogUtil.Log(tag, "onWWWLoadFinished: " + url + "; " + www.texture);
 			mTask.loadStatus = LoadStatus.LoadFinished;
 			// The texture is stored before the hook runs, so GetLoadedTexture2D already returns it
-			// inside onTexture2DLoadFinished.
+			// inside onTexture2DLoadFinished. The hook gets this same texture (each read of
+			// www.texture makes a new one), so freeing the task frees what the hook shows.
 			mTask.loadedTexture2D = www.texture;
 			// An exception in the subclass hook is logged, not thrown, so the status already set
 			// stays LoadFinished.
 			try {
-				mController.onTexture2DLoadFinished(tag, url, www.texture, mTask.data);
+				mController.onTexture2DLoadFinished(tag, url, mTask.loadedTexture2D, mTask.data);
 			}
 			catch (System.Exception e) {
 				LogUtil.LogException(e);

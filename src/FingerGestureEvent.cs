@@ -64,12 +64,26 @@ public class FingerGestureEvent : MonoBehaviour {
 
 	private Vector3 mOriginPosition = Vector3.zero;
 	private Vector3 mOriginScale = Vector3.one;
+	private bool mOriginSaved = false;
 
 	#region life cycle
 	void Start () {
+		saveOrigin();
+	}
+
+	/// <summary>
+	/// Keeps the first position and scale once: at Start, or at the first gesture or reset when
+	/// that comes before Start (an object that is still hidden has not started).
+	/// </summary>
+	private void saveOrigin()
+	{
+		if(mOriginSaved){
+			return;
+		}
+		mOriginSaved = true;
 		mOriginPosition = transform.localPosition;
 		mOriginScale = transform.localScale;
-		LogUtil.Log(LogTag, "Start: "+gameObject.name+"; position="+LogUtil.GetVector3Text(mOriginPosition)+"; scale="+LogUtil.GetVector3Text(mOriginScale));
+		LogUtil.Log(LogTag, "saveOrigin: "+gameObject.name+"; position="+LogUtil.GetVector3Text(mOriginPosition)+"; scale="+LogUtil.GetVector3Text(mOriginScale));
 	}
 	#endregion
 
@@ -105,6 +119,7 @@ public class FingerGestureEvent : MonoBehaviour {
 		if(len <= 0){
 			return;
 		}
+		saveOrigin();
 		float ratio = currentScaleRatio() + gesture.Delta / len;
 		if(scaleMotion == Motion.Limited){
 			ratio = Mathf.Clamp(ratio, scaleLimit.x, scaleLimit.y);
@@ -124,6 +139,7 @@ public class FingerGestureEvent : MonoBehaviour {
 		if(camera == null || screenDelta == Vector2.zero){
 			return;
 		}
+		saveOrigin();
 		float z = camera.WorldToScreenPoint(transform.position).z;
 		Vector2 worldDelta = U3DUtils.ScreenToWorldSize(camera, screenDelta, z);
 		transform.position += new Vector3(worldDelta.x, worldDelta.y, 0f);
@@ -131,11 +147,13 @@ public class FingerGestureEvent : MonoBehaviour {
 
 	public void ResetMove()
 	{
+		saveOrigin();
 		transform.localPosition = mOriginPosition;
 	}
 
 	public void ResetScale()
 	{
+		saveOrigin();
 		transform.localScale = mOriginScale;
 	}
 
@@ -144,6 +162,7 @@ public class FingerGestureEvent : MonoBehaviour {
 		if(Screen.width <= 0){
 			return;
 		}
+		saveOrigin();
 		transform.Rotate(Vector3.forward, screenDelta.x / Screen.width * dragRotateFactor, Space.Self);
 	}
 

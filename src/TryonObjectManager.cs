@@ -2656,6 +2656,9 @@ public void DragZRotate(FingerGestures.Finger finger) {
 	// 转化到 local 坐标系中计算
 	Vector3 previousPosition = Camera.main.ScreenToWorldPoint(finger.PreviousPosition);
 	Vector3 currentPosition = Camera.main.ScreenToWorldPoint(finger.Position);
+	// On the object's z plane, as in dragIKPoint, so the camera's distance adds no z to the angle.
+	previousPosition.z = tryonObject.transform.position.z;
+	currentPosition.z = tryonObject.transform.position.z;
 
 	Vector3 previousVector = previousPosition - tryonObject.transform.position;
 	Vector3 currentVector = currentPosition - tryonObject.transform.position;

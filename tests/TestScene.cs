@@ -14,8 +14,8 @@ public class TestScene
 
 	public TestScene()
 	{
-		NativePlatform.Clear();
 		controller = SceneBuilder.Build();
+		NativePlatform.Clear();
 	}
 
 	/// <summary>
