@@ -31,12 +31,10 @@ public class FingerGestureEvent : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// What a drag gesture does: OnlyMove moves the object; MoveAndRotate also turns it about z
-	/// when the drag uses more than one finger.
+	/// What a drag gesture does: OnlyMove moves the object.
 	/// </summary>
 	public enum DragMode {
-		OnlyMove,
-		MoveAndRotate
+		OnlyMove
 	}
 
 	/// <summary>
@@ -54,8 +52,6 @@ public class FingerGestureEvent : MonoBehaviour {
 
 	public bool useDragGesture = false;
 	public DragMode dragMode = DragMode.OnlyMove;
-	// Degrees of z turn for a drag across the whole screen width, in MoveAndRotate.
-	public float dragRotateFactor = 180f;
 
 	public bool usePinchScale = false;
 	public Motion scaleMotion = Motion.Free;
@@ -96,10 +92,6 @@ public class FingerGestureEvent : MonoBehaviour {
 		if(gesture.Phase == ContinuousGesturePhase.Ended || gesture.Phase == ContinuousGesturePhase.None){
 			return;
 		}
-		if(dragMode == DragMode.MoveAndRotate && gesture.Fingers.Count > 1){
-			dragRotate(gesture.DeltaMove);
-			return;
-		}
 		DragMove(gesture.DeltaMove);
 	}
 
@@ -116,9 +108,6 @@ public class FingerGestureEvent : MonoBehaviour {
 			return;
 		}
 		float len = Mathf.Min(Screen.width, Screen.height);
-		if(len <= 0){
-			return;
-		}
 		saveOrigin();
 		float ratio = currentScaleRatio() + gesture.Delta / len;
 		if(scaleMotion == Motion.Limited){
@@ -155,15 +144,6 @@ public class FingerGestureEvent : MonoBehaviour {
 	{
 		saveOrigin();
 		transform.localScale = mOriginScale;
-	}
-
-	private void dragRotate(Vector2 screenDelta)
-	{
-		if(Screen.width <= 0){
-			return;
-		}
-		saveOrigin();
-		transform.Rotate(Vector3.forward, screenDelta.x / Screen.width * dragRotateFactor, Space.Self);
 	}
 
 	private float currentScaleRatio()
