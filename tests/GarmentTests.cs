@@ -89,6 +89,20 @@ public class GarmentTests
 	}
 
 	[Fact]
+	public void LoadingIndicatorStaysUpUntilTheLastLoadEndsAndPauseForcesItOff()
+	{
+		GameObject handler = TestScene.Find("PlatformMessageHandler");
+		handler.SendMessage("AddModel", Model("shirt", Config.Type_Tops_Longsleeve));
+		handler.SendMessage("AddModel", Model("coat", Config.Type_Coat_Longsleeve, "missing.unity3d"));
+		Assert.Equal(new[] { "ShowLoadingIndicator()", "ShowLoadingIndicator()" }, scene.Calls);
+
+		Engine.SendApplicationPause(false);
+		Assert.Empty(scene.CallsOf("HideLoadingIndicator"));
+		Engine.SendApplicationPause(true);
+		Assert.Single(scene.CallsOf("HideLoadingIndicator"));
+	}
+
+	[Fact]
 	public void ReplaceModelTakesTheOldLayerAndAdjustmentsAndRemovesTheOld()
 	{
 		Add("shirt");

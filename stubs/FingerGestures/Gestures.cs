@@ -89,11 +89,6 @@ public class PinchGesture : ContinuousGesture
 	/// The change of the gap since the last update, in pixels; positive when the fingers part.
 	/// </summary>
 	public float Delta { get; set; }
-
-	/// <summary>
-	/// The current distance between the two fingers, in pixels.
-	/// </summary>
-	public float Gap { get; set; }
 }
 
 /// <summary>

@@ -63,8 +63,6 @@ namespace UnityEngine
 
 		public bool IsPlaying(string name) { return mCurrent != null && mCurrent.name == name; }
 
-		public int GetClipCount() { return mClips.Count; }
-
 		public AnimationClip GetClip(string name)
 		{
 			foreach (AnimationClip c in mClips)
@@ -89,13 +87,6 @@ namespace UnityEngine
 			clips.Add(clip);
 			mClips = clips;
 			if (this.clip == null) this.clip = clip;
-		}
-
-		public void RemoveClip(string name)
-		{
-			List<AnimationClip> clips = new List<AnimationClip>(mClips);
-			clips.RemoveAll(c => c != null && c.name == name);
-			mClips = clips;
 		}
 
 		/// <summary>Plays the default clip; false when there is none.</summary>

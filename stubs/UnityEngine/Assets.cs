@@ -34,8 +34,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Object mainAsset { get { return mAssets.Count > 0 ? mAssets[0] : null; } }
-
 		public bool Contains(string name) { return Load(name) != null; }
 
 		public Object Load(string name) { return Load(name, typeof(Object)); }

@@ -29,7 +29,6 @@ namespace UnityEngine
 
 		Rect mRect = new Rect(0f, 0f, 1f, 1f);
 		float mAspect = -1f;
-		RenderBuffer mColorBuffer, mDepthBuffer;
 		int mRenderCount;
 
 		/// <summary>The first enabled camera tagged "MainCamera" on an active object in the scene.</summary>
@@ -76,9 +75,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int pixelWidth { get { return (int)pixelRect.width; } }
-		public int pixelHeight { get { return (int)pixelRect.height; } }
-
 		/// <summary>Width over height of the viewport, unless set explicitly (until ResetAspect).</summary>
 		public float aspect
 		{
@@ -92,9 +88,6 @@ namespace UnityEngine
 		}
 
 		public void ResetAspect() { mAspect = -1f; }
-
-		public RenderBuffer activeColorBuffer { get { return mColorBuffer; } }
-		public RenderBuffer activeDepthBuffer { get { return mDepthBuffer; } }
 
 		/// <summary>Stand-in only: how many times Render was called on this camera.</summary>
 		internal int renderCount { get { return mRenderCount; } }
@@ -129,8 +122,6 @@ namespace UnityEngine
 
 		public void SetTargetBuffers(RenderBuffer colorBuffer, RenderBuffer depthBuffer)
 		{
-			mColorBuffer = colorBuffer;
-			mDepthBuffer = depthBuffer;
 		}
 
 		// Half extents of the view at distance z from the camera.
@@ -170,19 +161,6 @@ namespace UnityEngine
 			HalfExtents(position.z, out halfW, out halfH);
 			Transform t = transform;
 			return t.position + t.rotation * new Vector3(nx * halfW, ny * halfH, position.z);
-		}
-
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
-			Vector3 s = WorldToScreenPoint(position);
-			Rect r = pixelRect;
-			return new Vector3(r.width != 0f ? (s.x - r.x) / r.width : 0f, r.height != 0f ? (s.y - r.y) / r.height : 0f, s.z);
-		}
-
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			Rect r = pixelRect;
-			return ScreenToWorldPoint(new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z));
 		}
 	}
 

@@ -20,7 +20,6 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -33,7 +32,7 @@ namespace UnityEngine
 		internal static Touch[] s_PendingTouches = new Touch[0];
 		static Vector3 s_MousePosition;
 		static Vector3 s_MouseDelta;
-		static bool s_MouseButton, s_MouseButtonDown, s_MouseButtonUp;
+		static bool s_MouseButton;
 		internal static Vector3 s_PendingMousePosition;
 		internal static bool s_PendingMouseButton;
 
@@ -50,8 +49,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return s_MousePosition; } }
 
 		public static bool GetMouseButton(int button) { return button == 0 && s_MouseButton; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseButtonDown; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && s_MouseButtonUp; }
 
 		public static float GetAxis(string axisName)
 		{
@@ -73,8 +70,6 @@ namespace UnityEngine
 			s_Touches = s_PendingTouches;
 			s_MouseDelta = s_PendingMousePosition - s_MousePosition;
 			s_MousePosition = s_PendingMousePosition;
-			s_MouseButtonDown = s_PendingMouseButton && !s_MouseButton;
-			s_MouseButtonUp = !s_PendingMouseButton && s_MouseButton;
 			s_MouseButton = s_PendingMouseButton;
 		}
 
@@ -83,7 +78,7 @@ namespace UnityEngine
 			s_Touches = new Touch[0];
 			s_PendingTouches = new Touch[0];
 			s_MousePosition = s_MouseDelta = s_PendingMousePosition = Vector3.zero;
-			s_MouseButton = s_MouseButtonDown = s_MouseButtonUp = s_PendingMouseButton = false;
+			s_MouseButton = s_PendingMouseButton = false;
 		}
 	}
 

@@ -7,7 +7,6 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI;
-		public const float Infinity = float.PositiveInfinity;
 		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
@@ -53,8 +52,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-
 		public static float Clamp(float value, float min, float max)
 		{
 			if (value < min)
@@ -78,26 +75,8 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
 		public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
-		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-
-		/// <summary>Loops t so that it is never larger than length and never smaller than 0.</summary>
-		public static float Repeat(float t, float length)
-		{
-			return Clamp(t - Floor(t / length) * length, 0f, length);
-		}
-
-		/// <summary>Shortest difference between two angles in degrees (-180..180].</summary>
-		public static float DeltaAngle(float current, float target)
-		{
-			float delta = Repeat(target - current, 360f);
-			if (delta > 180f)
-				delta -= 360f;
-			return delta;
-		}
 
 		/// <summary>True when a and b are equal within a small relative tolerance.</summary>
 		public static bool Approximately(float a, float b)

@@ -136,33 +136,6 @@ namespace UnityEngine
 			return new Quaternion(c.x, c.y, c.z, 1f + dot).normalized;
 		}
 
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			if (Dot(a, b) < 0f)
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-			return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
-		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			double dot = Dot(a, b);
-			if (dot < 0.0)
-			{
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-				dot = -dot;
-			}
-			if (dot > 0.9995)
-				return Lerp(a, b, t);
-			double theta = Math.Acos(Math.Min(dot, 1.0));
-			double sin = Math.Sin(theta);
-			double wa = Math.Sin((1.0 - t) * theta) / sin;
-			double wb = Math.Sin(t * theta) / sin;
-			return new Quaternion((float)(a.x * wa + b.x * wb), (float)(a.y * wa + b.y * wb),
-				(float)(a.z * wa + b.z * wb), (float)(a.w * wa + b.w * wb)).normalized;
-		}
-
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
 			return new Quaternion(

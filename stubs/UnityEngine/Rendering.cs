@@ -18,12 +18,9 @@ namespace UnityEngine
 
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-
 	public static class SystemInfo
 	{
 		public static bool supportsImageEffects { get { return true; } }
-		public static bool supportsRenderTextures { get { return true; } }
 	}
 
 	public sealed class Shader : Object
@@ -104,8 +101,6 @@ namespace UnityEngine
 
 		public void SetFloat(string propertyName, float value) { mFloats[propertyName] = value; }
 		public float GetFloat(string propertyName) { float v; return mFloats.TryGetValue(propertyName, out v) ? v : 0f; }
-		public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
-		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
 		public void SetVector(string propertyName, Vector4 value) { mVectors[propertyName] = value; }
 		public Vector4 GetVector(string propertyName)
 		{
@@ -132,8 +127,6 @@ namespace UnityEngine
 		public int width { get { return mWidth; } }
 		public int height { get { return mHeight; } }
 		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-		public FilterMode filterMode = FilterMode.Bilinear;
-		public int anisoLevel = 1;
 	}
 
 	/// <summary>A texture that keeps its pixels; row 0 is the bottom row, as in Unity.</summary>
@@ -154,7 +147,6 @@ namespace UnityEngine
 		}
 
 		public TextureFormat format { get { return mFormat; } }
-		public int mipmapCount { get { return 1; } }
 
 		bool hasAlpha { get { return mFormat != TextureFormat.RGB24 && mFormat != TextureFormat.RGB565 && mFormat != TextureFormat.DXT1; } }
 
@@ -190,17 +182,6 @@ namespace UnityEngine
 		{
 			if (mPixels.Length == 0) return;
 			mPixels[Index(x, y)] = Stored(color);
-		}
-
-		/// <summary>Bilinear sample at normalized coordinates (u, v).</summary>
-		public Color GetPixelBilinear(float u, float v)
-		{
-			float fx = u * mWidth - 0.5f, fy = v * mHeight - 0.5f;
-			int x0 = (int)Math.Floor(fx), y0 = (int)Math.Floor(fy);
-			float tx = fx - x0, ty = fy - y0;
-			Color bottom = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
-			Color top = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
-			return Color.Lerp(bottom, top, ty);
 		}
 
 		public Color[] GetPixels() { return (Color[])mPixels.Clone(); }
@@ -248,14 +229,6 @@ namespace UnityEngine
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-		public bool Resize(int width, int height)
-		{
-			mWidth = width;
-			mHeight = height;
-			mPixels = new Color[width * height];
-			return true;
-		}
 
 		/// <summary>Copies from the stand-in screen, which is blank (opaque black, nothing is rendered).</summary>
 		public void ReadPixels(Rect source, int destX, int destY)
@@ -381,7 +354,6 @@ namespace UnityEngine
 	{
 		public int depth;
 		public RenderTextureFormat format;
-		bool mCreated;
 
 		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 
@@ -400,10 +372,6 @@ namespace UnityEngine
 
 		public RenderBuffer colorBuffer { get { return new RenderBuffer { texture = this, isDepth = false }; } }
 		public RenderBuffer depthBuffer { get { return new RenderBuffer { texture = this, isDepth = true }; } }
-
-		public bool Create() { mCreated = true; return true; }
-		public bool IsCreated() { return mCreated; }
-		public void Release() { mCreated = false; }
 
 		/// <summary>Stand-in only: the source and material of the last Graphics.Blit into this texture.</summary>
 		internal Texture lastBlitSource;
@@ -532,8 +500,6 @@ namespace UnityEngine
 		public Color startColor = Color.white;
 		public Color endColor = Color.white;
 
-		public int positionCount { get { return mPositions.Length; } set { SetVertexCount(value); } }
-
 		public void SetVertexCount(int count)
 		{
 			Vector3[] positions = new Vector3[Math.Max(0, count)];
@@ -553,18 +519,12 @@ namespace UnityEngine
 			positions[index] = position;
 			mPositions = positions;
 		}
-
-		public Vector3 GetPosition(int index) { return mPositions[index]; }
-
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
 
 	public sealed class LensFlare : Behaviour
 	{
 		public float brightness = 1f;
 		public Color color = Color.white;
-		public float fadeSpeed = 3f;
 	}
 
 	public struct CombineInstance
@@ -625,23 +585,10 @@ namespace UnityEngine
 			center = min + extents;
 		}
 
-		public void Encapsulate(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			SetMinMax(new Vector3(Math.Min(lo.x, point.x), Math.Min(lo.y, point.y), Math.Min(lo.z, point.z)),
-				new Vector3(Math.Max(hi.x, point.x), Math.Max(hi.y, point.y), Math.Max(hi.z, point.z)));
-		}
-
 		public bool Contains(Vector3 point)
 		{
 			Vector3 lo = min, hi = max;
 			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
-
-		public bool Intersects(Bounds other)
-		{
-			Vector3 lo = min, hi = max, olo = other.min, ohi = other.max;
-			return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
 		}
 
 		public override string ToString() { return "Center: " + center + ", Extents: " + extents; }
@@ -653,7 +600,6 @@ namespace UnityEngine
 		bool mEnabled = true;
 		public Vector3 size = Vector3.one;
 		public Vector3 center = Vector3.zero;
-		public bool isTrigger;
 
 		public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
 
@@ -685,8 +631,5 @@ namespace UnityEngine
 	public sealed class Rigidbody : Component
 	{
 		public bool freezeRotation;
-		public bool isKinematic;
-		public bool useGravity = true;
-		public float mass = 1f;
 	}
 }

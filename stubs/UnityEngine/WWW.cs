@@ -31,12 +31,6 @@ namespace UnityEngine
 		/// <summary>Stand-in only: true while any WWW is still loading on its background task.</summary>
 		internal static bool AnyLoading { get { return Volatile.Read(ref sLoading) > 0; } }
 
-		/// <summary>Stand-in only: forgets what LoadFromCacheOrDownload kept.</summary>
-		internal static void ClearCache()
-		{
-			lock (sCache) sCache.Clear();
-		}
-
 		public WWW(string url) : this(url, (byte[])null, null) { }
 
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
@@ -206,8 +200,6 @@ namespace UnityEngine
 				return mDone && mBytes != null ? mBytes : new byte[0];
 			}
 		}
-
-		public int bytesDownloaded { get { return mDone && mBytes != null ? mBytes.Length : 0; } }
 
 		public string text
 		{
