@@ -103,13 +103,7 @@ public class ErasureController : MonoBehaviour
 		mMask.SetPixels(pixels);
 		mMask.Apply();
 
-		Renderer maskRenderer = renderer;
-		if (maskRenderer != null) {
-			maskRenderer.material.mainTexture = mMask;
-		}
-		else {
-			LogUtil.LogWarning(LogTag, "no renderer to show the mask on.");
-		}
+		renderer.material.mainTexture = mMask;
 		LogUtil.Log(LogTag, "createMask: "+maskWidth+"x"+maskHeight);
 	}
 
@@ -158,12 +152,10 @@ public class ErasureController : MonoBehaviour
 	private Vector2 screenToMask(Vector2 screenPoint)
 	{
 		Camera camera = Camera.main;
-		Vector3 world = camera != null
-			? camera.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, transform.position.z - camera.transform.position.z))
-			: new Vector3(screenPoint.x, screenPoint.y, 0f);
+		Vector3 world = camera.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, transform.position.z - camera.transform.position.z));
 		Vector3 size = transform.lossyScale;
-		float u = size.x != 0f ? (world.x - transform.position.x) / size.x + 0.5f : 0f;
-		float v = size.y != 0f ? (world.y - transform.position.y) / size.y + 0.5f : 0f;
+		float u = (world.x - transform.position.x) / size.x + 0.5f;
+		float v = (world.y - transform.position.y) / size.y + 0.5f;
 		return new Vector2(u * mMask.width, v * mMask.height);
 	}
 

@@ -64,17 +64,6 @@ namespace UnityEngine
 			set { mHeight = value - mY; }
 		}
 
-		/// <summary>True when point lies inside (min edges included, max edges excluded).</summary>
-		public bool Contains(Vector2 point)
-		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			return Contains(new Vector2(point.x, point.y));
-		}
-
 		public static bool operator ==(Rect a, Rect b)
 		{
 			return a.mX == b.mX && a.mY == b.mY && a.mWidth == b.mWidth && a.mHeight == b.mHeight;
