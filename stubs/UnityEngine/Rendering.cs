@@ -531,7 +531,6 @@ namespace UnityEngine
 	{
 		public Mesh mesh;
 		public int subMeshIndex;
-		public Matrix4x4 transform;
 	}
 
 	/// <summary>A mesh as a plain holder: no geometry, only its submesh count and bind poses.</summary>
