@@ -92,7 +92,7 @@ public class BindAroundToTarget : MonoBehaviour
 		case Plane2D.YZ:
 			transform.position = new Vector3(transform.position.x, 
 				bindTarget.position.y + this.positionOffset.x, bindTarget.position.z + this.positionOffset.y);
-			transform.RotateAround(bindTarget.position, Vector3.left, rotateDiff.x);
+			transform.RotateAround(bindTarget.position, Vector3.right, rotateDiff.x);
 			break;
 		}
 

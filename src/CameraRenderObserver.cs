@@ -40,10 +40,14 @@ public class CameraRenderObserver : MonoBehaviour
 	{
 		float startTime = Time.realtimeSinceStartup;
 
-		// Subscribers are responsible for writing src into dest.
+		// Subscribers are responsible for writing src into dest; with none, src is copied as it is.
 		if (onRenderImageEvent != null)
 		{
 			onRenderImageEvent(src, dest);
+		}
+		else
+		{
+			Graphics.Blit(src, dest);
 		}
 
 		float endTime = Time.realtimeSinceStartup;

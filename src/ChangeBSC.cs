@@ -43,8 +43,9 @@ public class ChangeBSC : MonoBehaviour {
 			curShader = Shader.Find("Custom/BSC_Effect");
 		}
 		
-		if (curShader != null && !curShader.isSupported) {
+		if (curShader == null || !curShader.isSupported) {
 			enabled = false;
+			return;
 		}
 
 		Renderer curRenderer = GetComponent<Renderer>();
@@ -109,9 +110,11 @@ public class ChangeBSC : MonoBehaviour {
 		}
 	}
 
-	void OnDisable() {//删除实例化的材质对象
+	void OnDestroy() {//删除实例化的材质对象
 		if (bscMat != null) {
              GameObject.DestroyImmediate(bscMat);
 		}
+		Destroy(aimTexture);
+		Destroy(baseMaterial);
 	}
 }

@@ -55,6 +55,11 @@ public class HDRCamera : MonoBehaviour
         innerCamera.Render();
     }
 
+    void OnDestroy()
+    {
+        Destroy(innerTex);
+    }
+
     void OnRenderImage(RenderTexture src, RenderTexture dest)
     {
         if (innerTex != null && renderMat != null)

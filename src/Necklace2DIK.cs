@@ -109,7 +109,9 @@ public class Necklace2DIK : MonoBehaviour
 			if (toTargetW.magnitude > maxLength)
 			{
 				toTargetW = toTargetW.normalized * maxLength;
-				RightTransform.position = left + toTargetW;
+				right = left + toTargetW;
+				RightTransform.position = right;
+				rightPosition = right;
 			}
 
 			// The angle is always measured from right to left, whichever end moved, so both legs

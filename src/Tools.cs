@@ -143,9 +143,9 @@ public class Tools{
 	/// </summary>
 	public static string findBaseName(string url) { 
 		int positionOfSlash = url.LastIndexOf('/'); 
-        // The dot search starts at the last slash, so dots in folder names are ignored;
+        // The dot search starts after the last slash, so dots in folder names are ignored;
         // "a/b/shoe_iPhone.unity3d" gives "shoe_iPhone" before the suffix is cut, then "shoe".
-        int positionOfDot = url.IndexOf(".", positionOfSlash);
+        int positionOfDot = url.IndexOf(".", positionOfSlash + 1);
 		// No extension means the name runs to the end of the string.
 		if (positionOfDot < 0) {
 			positionOfDot = url.Length;

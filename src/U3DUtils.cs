@@ -16,7 +16,7 @@ public sealed class U3DUtils
         foreach (Transform t2 in t)
         {
             SkinnedMeshRenderer t3 = t2.GetComponent<SkinnedMeshRenderer>();
-            if (t3 != null)
+            if (t3 != null && t2 != hr_inst3.transform)
             {
                 // Unparenting first takes the renderer out of the hierarchy at once, because
                 // Destroy only runs at frame end and later child searches on the copy would still
@@ -79,17 +79,17 @@ public sealed class U3DUtils
             }
         }
 
-        // Destroyed renderers included any on the copy's root, so this lookup normally finds none
-        // and adds a fresh renderer.
+        // Only renderers below the copy's root were destroyed, so one on the root is reused here;
+        // otherwise a fresh renderer is added.
         SkinnedMeshRenderer clothSkin = hr_inst3.GetComponent<SkinnedMeshRenderer>();
         if (clothSkin == null)
         {
             clothSkin = hr_inst3.AddComponent<SkinnedMeshRenderer>();
         }
         clothSkin.sharedMesh = new Mesh();
-        // mergeSubMeshes is true, so all submeshes collapse into one while several materials are
-        // assigned; useMatrices is false, so each part's own transform offset is ignored.
-        clothSkin.sharedMesh.CombineMeshes(combineInstances.ToArray(), true, false);
+        // mergeSubMeshes is false, so each submesh stays apart and keeps its own material;
+        // useMatrices is false, so each part's own transform offset is ignored.
+        clothSkin.sharedMesh.CombineMeshes(combineInstances.ToArray(), false, false);
         clothSkin.bones = bones.ToArray();
         clothSkin.materials = materials.ToArray();
 
@@ -498,6 +498,7 @@ public sealed class U3DUtils
         {
             Graphics.Blit(blurTexture[i - 1], blurTexture[i], blurEffectMaterial);
         }
+        UnityEngine.Object.Destroy(blurEffectMaterial);
 
         return blurTexture;
     }

@@ -233,6 +233,15 @@ public class BehaviourTests
 		target.position = Vector3.zero;
 		Engine.RunFrame();
 		Near(new Vector3(1, 3, -2), mark.transform.position);
+
+		// A turn about x carries the offset from +y toward +z, as it carries the target.
+		around.bindAround = true;
+		around.plane2D = BindAroundToTarget.Plane2D.YZ;
+		target.eulerAngles = Vector3.zero;
+		around.Reset();
+		target.eulerAngles = new Vector3(60, 0, 0);
+		Engine.RunFrame();
+		Near(new Vector3(1, 1, Mathf.Sqrt(3)), mark.transform.position);
 	}
 
 	[Fact]
@@ -341,6 +350,7 @@ public class BehaviourTests
 		right.position = new Vector3(-10, 0, 0);
 		Engine.RunFrame();
 		Near(new Vector3(1.5f - 2 * Mathf.Sqrt(2), 0, 0), right.position);
+		Assert.Equal(Mathf.Sqrt(2), Vector3.Distance(bottom.position, right.position), 3);
 		Vector3 from = right.position, to = new Vector3(9, 3, 0);
 		left.position = to;
 		Engine.RunFrame();

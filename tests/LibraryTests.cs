@@ -52,6 +52,7 @@ public class LibraryTests
 		Assert.Equal("shoe", Tools.findBaseName("a.v2/b/shoe_iPhone.unity3d"));
 		Assert.Equal("shirt", Tools.findBaseName("file:///data/shirt"));
 		Assert.Equal("coat_ios", Tools.findBaseName("x/coat_ios.unity3d"));
+		Assert.Equal("shoe", Tools.findBaseName("shoe_android.unity3d"));
 	}
 
 	[Fact]

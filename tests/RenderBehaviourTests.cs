@@ -92,6 +92,13 @@ public class RenderBehaviourTests
 		Engine.RunFrames(16);
 		Assert.Equal(blits + 2, Graphics.blitCount);
 		Assert.Equal(1f, bscMat.GetFloat("_ContrastAmount"));
+
+		// Hidden and shown again, it still blits through its own material.
+		image.SetActive(false);
+		image.SetActive(true);
+		bsc.saturationAmount = 0;
+		Engine.RunFrames(16);
+		Assert.True(shown.lastBlitMaterial != null);
 	}
 
 	[Fact]
@@ -190,12 +197,19 @@ public class RenderBehaviourTests
 	{
 		Camera cam = MainCamera();
 		List<RenderTexture[]> calls = new List<RenderTexture[]>();
-		cam.gameObject.AddComponent<CameraRenderObserver>().onRenderImageEvent += (src, dest) => calls.Add(new[] { src, dest });
+		CameraRenderObserver observer = cam.gameObject.AddComponent<CameraRenderObserver>();
+		CameraRenderObserver.onRenderImage relay = (src, dest) => calls.Add(new[] { src, dest });
+		observer.onRenderImageEvent += relay;
 		new GameObject("plain").AddComponent<CameraRenderObserver>().onRenderImageEvent += (src, dest) => calls.Add(null);
 
 		Engine.RunFrames(2);
 		Assert.Equal(2, calls.Count);
 		Assert.All(calls, c => Assert.Equal(new[] { 720, 720 }, new[] { c[0].width, c[1].width }));
+		// With no subscriber the image is copied through unchanged.
+		Assert.Null(calls[0][1].lastBlitSource);
+		observer.onRenderImageEvent -= relay;
+		Engine.RunFrame();
+		Assert.Same(calls[0][0], calls[0][1].lastBlitSource);
 		cam.enabled = false;
 		Engine.RunFrame();
 		Assert.Equal(2, calls.Count);
@@ -246,12 +260,19 @@ public class RenderBehaviourTests
 		SkinnedMeshRenderer skin = combined.GetComponent<SkinnedMeshRenderer>();
 		Assert.Equal(new[] { skin }, combined.GetComponentsInChildren<SkinnedMeshRenderer>());
 		Assert.Equal(new[] { "top", "skirtOut", "skirtIn" }, skin.sharedMaterials.Select(m => m.name.Replace(" (Instance)", "")));
-		Assert.Equal(1, skin.sharedMesh.subMeshCount);
-		// One mesh instance per submesh, and the bones repeated per submesh.
+		// One submesh per material: one mesh instance per submesh, and the bones repeated per submesh.
+		Assert.Equal(3, skin.sharedMesh.subMeshCount);
 		Assert.Equal(4, skin.sharedMesh.bindposes.Length);
 		Assert.Equal(new[] { "hip", "spine", "hip", "hip" }, skin.bones.Select(b => b.name));
 		Assert.All(skin.bones, b => Assert.Same(combined.transform, b.root));
 		Assert.Equal(3, cloth.GetComponentsInChildren<SkinnedMeshRenderer>(true).Length);
+
+		// A renderer on the source's root is reused, not destroyed with the copy's root.
+		GameObject single = new GameObject("single", typeof(SkinnedMeshRenderer));
+		single.GetComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+		combined = U3DUtils.CombineSkinnedMeshes(single);
+		Engine.RunFrame();
+		Assert.True(combined != null);
 	}
 
 	[Fact]
