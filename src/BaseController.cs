@@ -64,11 +64,14 @@ public abstract class BaseController : MonoBehaviour {
 	
 	/// <summary>
 	/// Coroutines are stopped first so no listener can store a new resource after the table has
-	/// been cleared.
+	/// been cleared. Loads stopped this way never finish, so the indicator they showed is hidden.
 	/// </summary>
 	protected void OnDestroy() {
 		LogUtil.Log(LogTag, "OnDestroy...");
 		StopAllCoroutines();
+		if (mShowLoadingDialogCount > 0) {
+			hideAllLoadingIndicator();
+		}
 		DestroyAllLoadedResource();
 	}
 	
@@ -133,8 +136,8 @@ public abstract class BaseController : MonoBehaviour {
 		try {
 			if (task.loadedAssetBundle != null) {
 				task.loadedAssetBundle.Unload(true);
-                task.loadedAssetBundle = null;
                 Resources.UnloadAsset(task.loadedAssetBundle);
+                task.loadedAssetBundle = null;
 				LogUtil.Log(LogTag, "destroyLoadedAssetBundle from: " + task.url);
 			}
 		}
@@ -243,12 +246,12 @@ public abstract class BaseController : MonoBehaviour {
 		}
 		
 		public void onWWWLoadFinished(string tag, string url, WWW www) {
-			LogUtil.Log(tag, "onWWWLoadFinished: " + url + "; " + www.texture);
-			mTask.loadStatus = LoadStatus.LoadFinished;
 			// The texture is stored before the hook runs, so GetLoadedTexture2D already returns it
-			// inside onTexture2DLoadFinished. The hook gets this same texture (each read of
-			// www.texture makes a new one), so freeing the task frees what the hook shows.
+			// inside onTexture2DLoadFinished. The log and the hook get this same texture (each read
+			// of www.texture makes a new one), so freeing the task frees what the hook shows.
 			mTask.loadedTexture2D = www.texture;
+			LogUtil.Log(tag, "onWWWLoadFinished: " + url + "; " + mTask.loadedTexture2D);
+			mTask.loadStatus = LoadStatus.LoadFinished;
 			// An exception in the subclass hook is logged, not thrown, so the status already set
 			// stays LoadFinished.
 			try {
