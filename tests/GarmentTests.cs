@@ -89,7 +89,7 @@ public class GarmentTests
 	}
 
 	[Fact]
-	public void LoadingIndicatorStaysUpUntilTheLastLoadEndsAndPauseForcesItOff()
+	public void LoadingIndicatorStaysUpUntilTheLastLoadEndsAndPauseOrDestroyForcesItOff()
 	{
 		GameObject handler = TestScene.Find("PlatformMessageHandler");
 		handler.SendMessage("AddModel", Model("shirt", Config.Type_Tops_Longsleeve));
@@ -100,6 +100,10 @@ public class GarmentTests
 		Assert.Empty(scene.CallsOf("HideLoadingIndicator"));
 		Engine.SendApplicationPause(true);
 		Assert.Single(scene.CallsOf("HideLoadingIndicator"));
+
+		handler.SendMessage("AddModel", Model("blouse", Config.Type_Tops_Shortsleeve, "blouse.unity3d"));
+		UnityEngine.Object.DestroyImmediate(scene.controller.gameObject);
+		Assert.Equal(2, scene.CallsOf("HideLoadingIndicator").Length);
 	}
 
 	[Fact]
