@@ -376,10 +376,12 @@ public class CombineTryonController : BaseController
 				}
 				manager.WriteTo(model, i);
 			}
-			// Textures are dropped from the model before serializing so they are not written into
-			// the JSON.
+			// Textures are dropped from the model while serializing so they are not written into
+			// the JSON, then put back so RemoveModel still frees them.
+			Texture2D[] textures = model.texture2DArray;
 			model.texture2DArray = null;
 			string json = ModelInfo.ToJson(model);
+			model.texture2DArray = textures;
 			// The comma goes before every model except the first, so the array has no trailing
 			// comma.
 			if(count > 0){
@@ -713,6 +715,9 @@ public class CombineTryonController : BaseController
 	}
 
 	public void HideOrRemoveSelectedModle() {
+		if(mSelectTryonObject == null){
+			return;
+		}
 		hideOrRemoveModle(mSelectTryonObject);
 	}
 
@@ -770,9 +775,12 @@ public class CombineTryonController : BaseController
 			if(GetLoadedAssetBundle(model.path) == null){
 				LoadAssetBundleFromCacheOrDownload(TAG_REPLACE_MODEL, "file", model.path, model.filemtime, model);
 			}
-			else{
+			else if(model.texturePath != null && model.texturePath.Length > 0){
 				model.textureLoadIndex = 0;
 				LoadTexture2DFromFile(TAG_TEXTURE_IMAGE, model.texturePath[model.textureLoadIndex], model);
+			}
+			else{
+				onModelLoadFinished(model);
 			}
 		}
 		else{
@@ -782,9 +790,12 @@ public class CombineTryonController : BaseController
 			if(GetLoadedAssetBundle(model.path) == null){
 				LoadAssetBundleFromCacheOrDownload(TAG_ADD_MODEL, "file", model.path, model.filemtime, model);
 			}
-			else{
+			else if(model.texturePath != null && model.texturePath.Length > 0){
 				model.textureLoadIndex = 0;
 				LoadTexture2DFromFile(TAG_TEXTURE_IMAGE, model.texturePath[model.textureLoadIndex], model);
+			}
+			else{
+				onModelLoadFinished(model);
 			}
 		}
 	}
@@ -981,8 +992,11 @@ public class CombineTryonController : BaseController
 			setSelectTryonObject(null);
 			break;
 		case "ACTION":
-			SetState(State.ACTION);
 			// ACTION requires a selected object.
+			if(mSelectTryonObject == null){
+				break;
+			}
+			SetState(State.ACTION);
 			TryonObjectManager tryonObjectManager1 = Tools.EnsureTryonObjectManagerComponent(mSelectTryonObject);
 			tryonObjectManager1.SetImageAlphaAmount(0.3f);
 			break;
@@ -1149,8 +1163,11 @@ public class CombineTryonController : BaseController
 
 	public void OpenSelectedTryonObjectErasure()
 	{
-		// Erasure does not check for a selection. It needs one, because the manager is taken from
-		// the selected object.
+		// Erasure needs a selection, because the manager is taken from the selected object.
+		if(mSelectTryonObject == null){
+			return;
+		}
+
 		SetState(State.ERASURE);
 		
 		TryonObjectManager tryonObjectManager = Tools.EnsureTryonObjectManagerComponent(mSelectTryonObject);
@@ -1490,11 +1507,15 @@ public class CombineTryonController : BaseController
 		}
 
 		if(imageTexture != null){
-			// Background and person images are re-centred and unscaled, but keep their own z
-			// depth.
+			// Background and person images are re-centred and unscaled, unless restored from a
+			// record, but keep their own z depth.
 			imageTexture.transform.localPosition= new Vector3(0, 0, imageTexture.transform.localPosition.z);						
 			imageTexture.transform.localRotation = Quaternion.Euler(Vector3.zero);						
 			imageTexture.transform.localScale = Vector3.one;
+			if (image != null && image.needReadRecord == 1) {
+				imageTexture.transform.localPosition = new Vector3(Convert.ToSingle(image.xPosition), Convert.ToSingle(image.yPosition), imageTexture.transform.localPosition.z);
+				imageTexture.transform.localScale = Vector3.one * Convert.ToSingle(image.localScale);
+			}
 
 			imageTexture.mainTexture = texture2D;
 			imageTexture.SetDimensions(uWidth, uHeight);
@@ -1625,10 +1646,10 @@ public class CombineTryonController : BaseController
 			LayerInfo oldLayer = mLayerDictionary[model.replaceId];
 			model.layer = oldLayer.model.layer;
 			
-			for(int i=0; i<tryonObjects.Length; i++){
+			for(int i=0; i<tryonObjects.Length && i<oldLayer.tryonObjects.Count; i++){
 				TryonObjectManager manager = Tools.EnsureTryonObjectManagerComponent(tryonObjects[i]);
-				// Manager state is copied index by index. The old layer needs at least as many
-				// objects as the new one.
+				// Manager state is copied index by index. A new part with no old counterpart keeps
+				// its fresh state.
 				manager.CopyFrom(oldLayer.tryonObjects[i].GetComponent<TryonObjectManager>());
 			}
 

@@ -123,6 +123,15 @@ public class GarmentTests
 		Assert.Equal(0.5f, blouse.upperarmLRotateSliderValue);
 		Assert.Equal(335f, blouse.upperarmL.eulerAngles.z, 3);
 		Assert.Equal(0.2f, blouse.transform.localPosition.x, 4);
+
+		// A two-part model in place of a one-part one, and a model without textures.
+		scene.Run("ReplaceModel " + Model("earrings", Config.Type_Earring, extra: ",\"replaceId\":\"blouse\""));
+		scene.Run("ReplaceModel {\"id\":\"vest\",\"type\":16,\"path\":\"" + TestScene.Data("shirt.unity3d").Replace("\\", "/") + "\",\"replaceId\":\"coat\"}");
+		Assert.Equal(new[] { "OnModelLoadFinished(blouse, 0, True)", "OnModelLoadFinished(earrings, 0, False)", "OnModelLoadFinished(vest, 1, True)" },
+			scene.CallsOf("OnModelLoadFinished"));
+		Assert.Empty(Parts("blouse"));
+		Assert.Empty(Parts("coat"));
+		Assert.Equal(2, Parts("earrings").Length);
 	}
 
 	[Fact]
