@@ -671,7 +671,7 @@ void LateUpdate() {
 	}
 	body2LengthSliderValue = clampSliderValue(body2LengthSliderValue);
 	if (mBody2LengthSliderValue != body2LengthSliderValue) {
-		float length = (body2LengthSliderValue - mBody2LengthSliderValue) * shoulderWidthFactor;
+		float length = (body2LengthSliderValue - mBody2LengthSliderValue) * body2LengthFactor;
 		mBody2LengthSliderValue = body2LengthSliderValue;
 		// Offsets are stored in unscaled units and converted to world size here. For example, a
 		// slider change of 0.5 times 0.04 is 0.02; at scale 2 the bone moves 0.04.
@@ -685,7 +685,7 @@ void LateUpdate() {
 	}
 	bodyLengthSliderValue = clampSliderValue(bodyLengthSliderValue);
 	if (mBodyLengthSliderValue != bodyLengthSliderValue) {
-		float length = (bodyLengthSliderValue - mBodyLengthSliderValue) * shoulderWidthFactor;
+		float length = (bodyLengthSliderValue - mBodyLengthSliderValue) * bodyLengthFactor;
 		mBodyLengthSliderValue = bodyLengthSliderValue;
 		length *= mScaleValue;
 		if (body != null) {
@@ -1363,8 +1363,12 @@ public void Reset() {
 	footRWidthSliderValue = 0;
 	thighLRotateSliderValue = 0;
 	thighRRotateSliderValue = 0;
+	thighLLengthSliderValue = 0;
+	thighRLengthSliderValue = 0;
 	crusLRotateSliderValue = 0;
 	crusRRotateSliderValue = 0;
+	crusLLengthSliderValue = 0;
+	crusRLengthSliderValue = 0;
 	necklaceWidthSliderValue = 0;
 }
 
@@ -1420,20 +1424,22 @@ IEnumerator read(ModelInfo model, int index) {
 	while(!isStarted) {
 		yield return new WaitForEndOfFrame();
 	}
-	float xPos = 0;
+	float xPos = tryonObject.transform.localPosition.x;
 	if (model.xPosition != null) {
 		// Each array is optional; when it is null the current value stays. When present, its
 		// length must exceed index.
 		xPos = System.Convert.ToSingle(model.xPosition[index]);
 	}
-	float yPos = 0;
+	float yPos = tryonObject.transform.localPosition.y;
 	if (model.yPosition != null) {
 		yPos = System.Convert.ToSingle(model.yPosition[index]);
 	}
 	tryonObject.transform.localPosition = new Vector3(xPos, yPos, tryonObject.transform.localPosition.z);
-	// The loaded position becomes the new origin, so a later Reset or ResetPosition returns to it
+	// A loaded position becomes the new origin, so a later Reset or ResetPosition returns to it
 	// rather than to the scene position.
-	OriginPosition = tryonObject.transform.localPosition;
+	if (model.xPosition != null || model.yPosition != null) {
+		OriginPosition = tryonObject.transform.localPosition;
+	}
 	// Lets one frame pass after moving the object before the image settings are applied.
 	yield return new WaitForEndOfFrame();
 

@@ -164,9 +164,11 @@ public class TouchTests
 		scene.Run("OnFingerDown shirt/shirt 360 640");
 		scene.Run("OnFingerMove shirt/shirt 424 640 64 0");
 		scene.Run("OnGestureTwist - updated 36");
+		scene.Run("SetSelectedTryonObjectAttribute 左大腿长度,75");
+		scene.Run("SetSelectedTryonObjectAttribute 右小腿长度,75");
 		scene.Run("OnGestureTap BtnReset 360 640");
 		Assert.Equal(0f, shirt.transform.position.x, 3);
-		Assert.Equal(50f, attr("水平旋转"), 2);
+		Assert.Equal(new[] { 50f, 50f, 50f }, new[] { attr("水平旋转"), attr("左大腿长度"), attr("右小腿长度") });
 
 		scene.Run("OnGestureTap BtnMidMenu 360 640");
 		scene.Run("OnGestureTap BtnMirror 360 640");
