@@ -1127,20 +1127,20 @@ public class CombineTryonController : BaseController
 		tryonObjectManager.SetImageAlphaAmount(0.3f);
 		// These types never enter SETTING. The highlight is still set to 0.3 before this check.
 		switch (tryonObjectManager.type) {
-		case 113:
-		case 114:
-		case 115:
-		case 116:
-		case 129:
-		case 130:
-		case 131:
-		case 132:
-		case 133:
-		case 134:
-		case 135:
-		case 136:
-		case 96:
-		case 256:
+		case Config.Type_Bag_Back:
+		case Config.Type_Bag_Cross:
+		case Config.Type_Bag_Shoulder:
+		case Config.Type_Bag_Hand:
+		case Config.Type_Earring:
+		case Config.Type_Headwear:
+		case Config.Type_Ring:
+		case Config.Type_Wristlet:
+		case Config.Type_Caps:
+		case Config.Type_Periwig:
+		case Config.Type_Glasses:
+		case Config.Type_Watch:
+		case Config.Type_Necklace:
+		case Config.Type_TravelCase:
 			LogUtil.LogWarning(LogTag, mSelectTryonObject+" type is "+tryonObjectManager.type+" can't open Setting.");
 			return;
 		}
@@ -1202,13 +1202,14 @@ public class CombineTryonController : BaseController
 		tryonObjectManager.SetWaistWidthPercentValue(0);
 		tryonObjectManager.SetNatesWidthPercentValue(0);
 		
-		// Only the first layer of type 81 or 82 that lies below the selected model is swapped with
-		// it, and the method then stops. The selected model must be found in mLayerList.
+		// Only the first layer of long or short trousers that lies below the selected model is
+		// swapped with it, and the method then stops. The selected model must be found in
+		// mLayerList.
 		foreach (LayerInfo layer in mLayerList) {
 			int type = layer.model.type;
 			switch (type) {
-			case 81:
-			case 82:
+			case Config.Type_Trousers_Long:
+			case Config.Type_Trousers_Short:
 				if(inModel.layer > layer.model.layer){
 					InterchangeModelLayer(inModel.id, layer.model.id);
 					return;
@@ -1371,7 +1372,7 @@ public class CombineTryonController : BaseController
 			foreach (GameObject tryonObject in layer.tryonObjects) {
 				Vector3 pos = tryonObject.transform.position;
 				tryonObject.transform.position = new Vector3(pos.x, pos.y, depth);
-				int renderQueue = 3000 + layer.model.layer * 10;
+				int renderQueue = SetRenderQueue.DefaultRenderQueue + layer.model.layer * 10;
 				Tools.EnsureSetRenderQueueComponent(tryonObject).includeChildrens = true;
 				Tools.EnsureSetRenderQueueComponent(tryonObject).renderQueue = renderQueue;
 			}
@@ -1398,7 +1399,7 @@ public class CombineTryonController : BaseController
 		// -0.05 and queue 3000.
 		float depth = ModelDepthOffset * maxLayer - 0.05f;
 		TopImage.transform.position = new Vector3(TopImage.transform.position.x, TopImage.transform.position.y, depth);
-		int renderQueue = 3000 + maxLayer * 10;
+		int renderQueue = SetRenderQueue.DefaultRenderQueue + maxLayer * 10;
 		Tools.EnsureSetRenderQueueComponent(TopImage).includeChildrens = true;
 		Tools.EnsureSetRenderQueueComponent(TopImage).renderQueue = renderQueue;
 	}
@@ -1537,9 +1538,9 @@ public class CombineTryonController : BaseController
 
 		string basename = Tools.findBaseName(model.path);
 
-		// Type 129 is built as two objects, named with "-left" and "-right". If a side-specific
+		// Earrings are built as two objects, named with "-left" and "-right". If a side-specific
 		// prefab is missing from the bundle, the base prefab is used for that side.
-		if(model.type == 129){
+		if(model.type == Config.Type_Earring){
 			string prefabName1 = basename+"-left";
 			UnityEngine.Object prefab1 = assetBundle.Load(prefabName1, typeof(GameObject));
 			if(prefab1 == null){
@@ -1607,7 +1608,7 @@ public class CombineTryonController : BaseController
 			// A freshly added model goes on top of its kind and starts from a neutral transform.
 			if(model.needReadRecord == 0){
 				model.layer = getNextLayer(isClothes);
-				if(model.type == 129){
+				if(model.type == Config.Type_Earring){
 					// Two-object models start with the left part at +0.1 and the right part at
 					// -0.1 on x. These offsets are also recorded as their origin positions.
 					tryonObjects[0].transform.localPosition = new Vector3(0.1f, 0, 0);

@@ -415,10 +415,10 @@ void LateUpdate() {
 			int ik = Config.GetIKOfType(type);
 			if (BodyLine != null) {
 				switch (ik) {
-				case 5:
-				case 6:
-				case 7:
-					// Layouts 5 to 7 have no collar or body3 marks, so only body2 to body is
+				case Config.IK_Trousers_Long:
+				case Config.IK_Trousers_Short:
+				case Config.IK_Skirt:
+					// Trousers and skirts have no collar or body3 marks, so only body2 to body is
 					// drawn.
 					BodyLine.SetVertexCount(2);
 					BodyLine.SetPosition(0, body2Mark.transform.position);
@@ -447,22 +447,22 @@ void LateUpdate() {
 			}
 			if (ArmLLine != null) {
 				switch (ik) {
-				case 17:
-				case 20:
-				case 21:
-				case 24:
-				case 1:
-				case 3:
-					// Layouts with hand marks draw hand, forearm and upper arm. Layouts without
-					// hand marks start at the forearm.
+				case Config.IK_Jumpsuits_Longsleeve_Longtrousers:
+				case Config.IK_Jumpsuits_Batsleeve_Longtrousers:
+				case Config.IK_Jumpsuits_Longsleeve_Shorttrousers:
+				case Config.IK_Jumpsuits_Batsleeve_Shorttrousers:
+				case Config.IK_Sleeve_Long:
+				case Config.IK_Sleeve_Bat:
+					// Long and bat sleeves have hand marks and draw hand, forearm and upper arm.
+					// Short sleeves have no hand marks and start at the forearm.
 					ArmLLine.SetVertexCount(3);
 					ArmLLine.SetPosition(0, handLMark.transform.position);
 					ArmLLine.SetPosition(1, forearmLMark.transform.position);
 					ArmLLine.SetPosition(2, upperarmLMark.transform.position);
 					break;
-				case 18:
-				case 22:
-				case 2:
+				case Config.IK_Jumpsuits_Shortsleeve_Longtrousers:
+				case Config.IK_Jumpsuits_Shortsleeve_Shorttrousers:
+				case Config.IK_Sleeve_Short:
 					ArmLLine.SetVertexCount(2);
 					ArmLLine.SetPosition(0, forearmLMark.transform.position);
 					ArmLLine.SetPosition(1, upperarmLMark.transform.position);
@@ -471,20 +471,20 @@ void LateUpdate() {
 			}
 			if (ArmRLine != null) {
 				switch (ik) {
-				case 17:
-				case 20:
-				case 21:
-				case 24:
-				case 1:
-				case 3:
+				case Config.IK_Jumpsuits_Longsleeve_Longtrousers:
+				case Config.IK_Jumpsuits_Batsleeve_Longtrousers:
+				case Config.IK_Jumpsuits_Longsleeve_Shorttrousers:
+				case Config.IK_Jumpsuits_Batsleeve_Shorttrousers:
+				case Config.IK_Sleeve_Long:
+				case Config.IK_Sleeve_Bat:
 					ArmRLine.SetVertexCount(3);
 					ArmRLine.SetPosition(0, handRMark.transform.position);
 					ArmRLine.SetPosition(1, forearmRMark.transform.position);
 					ArmRLine.SetPosition(2, upperarmRMark.transform.position);
 					break;
-				case 18:
-				case 22:
-				case 2:
+				case Config.IK_Jumpsuits_Shortsleeve_Longtrousers:
+				case Config.IK_Jumpsuits_Shortsleeve_Shorttrousers:
+				case Config.IK_Sleeve_Short:
 					ArmRLine.SetVertexCount(2);
 					ArmRLine.SetPosition(0, forearmRMark.transform.position);
 					ArmRLine.SetPosition(1, upperarmRMark.transform.position);
@@ -493,22 +493,22 @@ void LateUpdate() {
 			}
 			if (LegLLine != null) {
 				switch (ik) {
-				case 6:
-				case 21:
-				case 22:
-				case 23:
-				case 24:
-					// These layouts have no foot marks, so the leg line starts at the lower leg.
+				case Config.IK_Trousers_Short:
+				case Config.IK_Jumpsuits_Longsleeve_Shorttrousers:
+				case Config.IK_Jumpsuits_Shortsleeve_Shorttrousers:
+				case Config.IK_Jumpsuits_Sleeveless_Shorttrousers:
+				case Config.IK_Jumpsuits_Batsleeve_Shorttrousers:
+					// Short trousers have no foot marks, so the leg line starts at the lower leg.
 					LegLLine.SetVertexCount(3);
 					LegLLine.SetPosition(0, crusLMark.transform.position);
 					LegLLine.SetPosition(1, thighLMark.transform.position);
 					LegLLine.SetPosition(2, bodyMark.transform.position);
 					break;
-				case 5:
-				case 17:
-				case 18:
-				case 19:
-				case 20:
+				case Config.IK_Trousers_Long:
+				case Config.IK_Jumpsuits_Longsleeve_Longtrousers:
+				case Config.IK_Jumpsuits_Shortsleeve_Longtrousers:
+				case Config.IK_Jumpsuits_Sleeveless_Longtrousers:
+				case Config.IK_Jumpsuits_Batsleeve_Longtrousers:
 					LegLLine.SetVertexCount(4);
 					LegLLine.SetPosition(0, footLMark.transform.position);
 					LegLLine.SetPosition(1, crusLMark.transform.position);
@@ -519,21 +519,21 @@ void LateUpdate() {
 			}
 			if (LegRLine != null) {
 				switch (ik) {
-				case 6:
-				case 21:
-				case 22:
-				case 23:
-				case 24:
+				case Config.IK_Trousers_Short:
+				case Config.IK_Jumpsuits_Longsleeve_Shorttrousers:
+				case Config.IK_Jumpsuits_Shortsleeve_Shorttrousers:
+				case Config.IK_Jumpsuits_Sleeveless_Shorttrousers:
+				case Config.IK_Jumpsuits_Batsleeve_Shorttrousers:
 					LegRLine.SetVertexCount(3);
 					LegRLine.SetPosition(0, crusRMark.transform.position);
 					LegRLine.SetPosition(1, thighRMark.transform.position);
 					LegRLine.SetPosition(2, bodyMark.transform.position);
 					break;
-				case 5:
-				case 17:
-				case 18:
-				case 19:
-				case 20:
+				case Config.IK_Trousers_Long:
+				case Config.IK_Jumpsuits_Longsleeve_Longtrousers:
+				case Config.IK_Jumpsuits_Shortsleeve_Longtrousers:
+				case Config.IK_Jumpsuits_Sleeveless_Longtrousers:
+				case Config.IK_Jumpsuits_Batsleeve_Longtrousers:
 					LegRLine.SetVertexCount(4);
 					LegRLine.SetPosition(0, footRMark.transform.position);
 					LegRLine.SetPosition(1, crusRMark.transform.position);
@@ -1302,12 +1302,12 @@ public void NotifyTryonObjectAttribute(string attr) {
 }
 
 public void InitParamsRange() {
-	// Types 96 and 128 get a wider whole-object scale range, so slider 1 gives 5 and slider -1
-	// gives 0.1. Called from Start before Reset, so the range is set before the first scale is
+	// Necklaces and ornaments get a wider whole-object scale range, so slider 1 gives 5 and slider
+	// -1 gives 0.1. Called from Start before Reset, so the range is set before the first scale is
 	// applied.
 	switch(Config.GetMainType(type)){
-	case 96:
-	case 128:
+	case Config.Type_Necklace:
+	case Config.Type_Ornament:
 		ScaleLimit = new Vector2(0.1f, 5);
 		break;
 	}
@@ -1810,7 +1810,7 @@ public void OpenIK() {
 	CombineTryonController.instance.BtnIKLegDepthDownR.gameObject.SetActive(false);
 	// create IK lines and marks
 	switch (ik) {
-	case 16: {
+	case Config.IK_Necklace: {
 		if (NecklaceLine == null) {
 			NecklaceLine = makeLineRenderer("NecklaceLine");
 		}
@@ -1825,10 +1825,10 @@ public void OpenIK() {
 		}
 		break;
 	}
-	case 1:
-	case 2:
-	case 3:
-	case 4: {
+	case Config.IK_Sleeve_Long:
+	case Config.IK_Sleeve_Short:
+	case Config.IK_Sleeve_Bat:
+	case Config.IK_Sleeve_None: {
 		if (BodyLine == null) {
 			BodyLine = makeLineRenderer("BodyLine");
 		}
@@ -1838,8 +1838,8 @@ public void OpenIK() {
 		if (ShoulderRLine == null) {
 			ShoulderRLine = makeLineRenderer("ShoulderRLine");
 		}
-		// Layout 4 has no forearm or hand marks, so no arm lines are drawn.
-		if (ik != 4) {
+		// Sleeveless tops have no forearm or hand marks, so no arm lines are drawn.
+		if (ik != Config.IK_Sleeve_None) {
 			if (ArmLLine == null) {
 				ArmLLine = makeLineRenderer("ArmLLine");
 			}
@@ -1859,8 +1859,8 @@ public void OpenIK() {
 		if (collarMark == null) {
 			collarMark = makeBonesMark("collarMark", true, collar_end);
 		}
-		// Only layouts 1 and 3 get hand marks, matching the three-point arm line in LateUpdate.
-		if (ik == 1 || ik == 3) {
+		// Only long and bat sleeves get hand marks, matching the three-point arm line in LateUpdate.
+		if (ik == Config.IK_Sleeve_Long || ik == Config.IK_Sleeve_Bat) {
 			if (handLMark == null) {
 				handLMark = makeBonesMark("handLMark", true, handL);
 			}
@@ -1868,7 +1868,7 @@ public void OpenIK() {
 				handRMark = makeBonesMark("handRMark", true, handR);
 			}
 		}
-		if (ik != 4) {
+		if (ik != Config.IK_Sleeve_None) {
 			if (forearmLMark == null) {
 				forearmLMark = makeBonesMark("forearmLMark", true, forearmL);
 			}
@@ -1907,7 +1907,7 @@ public void OpenIK() {
 		showRightArmIKButton();
 		break;
 	}
-	case 7: {
+	case Config.IK_Skirt: {
 		if (BodyLine == null) {
 			BodyLine = makeLineRenderer("BodyLine");
 		}
@@ -1919,8 +1919,8 @@ public void OpenIK() {
 		}
 		break;
 	}
-	case 5:
-	case 6: {
+	case Config.IK_Trousers_Long:
+	case Config.IK_Trousers_Short: {
 		if (BodyLine == null) {
 			BodyLine = makeLineRenderer("BodyLine");
 		}
@@ -1948,8 +1948,8 @@ public void OpenIK() {
 		if (crusRMark == null) {
 			crusRMark = makeBonesMark("crusRMark", true, crusR);
 		}
-		// Only layout 5 has feet in this group.
-		if (ik == 5) {
+		// Only long trousers have feet in this group.
+		if (ik == Config.IK_Trousers_Long) {
 			if (footLMark == null) {
 				footLMark = makeBonesMark("footLMark", true, footL);
 			}
@@ -1981,14 +1981,14 @@ public void OpenIK() {
 		showRightLegIKButton();
 		break;
 	}
-	case 17:
-	case 18:
-	case 19:
-	case 20:
-	case 21:
-	case 22:
-	case 23:
-	case 24: {
+	case Config.IK_Jumpsuits_Longsleeve_Longtrousers:
+	case Config.IK_Jumpsuits_Shortsleeve_Longtrousers:
+	case Config.IK_Jumpsuits_Sleeveless_Longtrousers:
+	case Config.IK_Jumpsuits_Batsleeve_Longtrousers:
+	case Config.IK_Jumpsuits_Longsleeve_Shorttrousers:
+	case Config.IK_Jumpsuits_Shortsleeve_Shorttrousers:
+	case Config.IK_Jumpsuits_Sleeveless_Shorttrousers:
+	case Config.IK_Jumpsuits_Batsleeve_Shorttrousers: {
 		if (BodyLine == null) {
 			BodyLine = makeLineRenderer("BodyLine");
 		}
@@ -1998,8 +1998,9 @@ public void OpenIK() {
 		if (ShoulderRLine == null) {
 			ShoulderRLine = makeLineRenderer("ShoulderRLine");
 		}
-		// Layouts 19 and 23 have no forearm marks and no arm lines.
-		if (ik != 19 && ik != 23) {
+		// Sleeveless jumpsuits have no forearm marks and no arm lines.
+		if (ik != Config.IK_Jumpsuits_Sleeveless_Longtrousers
+			&& ik != Config.IK_Jumpsuits_Sleeveless_Shorttrousers) {
 			if (ArmLLine == null) {
 				ArmLLine = makeLineRenderer("ArmLLine");
 			}
@@ -2025,7 +2026,10 @@ public void OpenIK() {
 		if (collarMark == null) {
 			collarMark = makeBonesMark("collarMark", true, collar_end);
 		}
-		if (ik == 17 || ik == 20 || ik == 21 || ik == 24) {
+		if (ik == Config.IK_Jumpsuits_Longsleeve_Longtrousers
+			|| ik == Config.IK_Jumpsuits_Batsleeve_Longtrousers
+			|| ik == Config.IK_Jumpsuits_Longsleeve_Shorttrousers
+			|| ik == Config.IK_Jumpsuits_Batsleeve_Shorttrousers) {
 			if (handLMark == null) {
 				handLMark = makeBonesMark("handLMark", true, handL);
 			}
@@ -2033,7 +2037,8 @@ public void OpenIK() {
 				handRMark = makeBonesMark("handRMark", true, handR);
 			}
 		}
-		if (ik != 19 && ik != 23) {
+		if (ik != Config.IK_Jumpsuits_Sleeveless_Longtrousers
+			&& ik != Config.IK_Jumpsuits_Sleeveless_Shorttrousers) {
 			if (forearmLMark == null) {
 				forearmLMark = makeBonesMark("forearmLMark", true, forearmL);
 			}
@@ -2059,8 +2064,9 @@ public void OpenIK() {
 		if (crusRMark == null) {
 			crusRMark = makeBonesMark("crusRMark", true, crusR);
 		}
-		// Foot marks only for 17 to 20, matching the four-point leg lines.
-		if (ik >= 17 && ik <= 20) {
+		// Foot marks only for long trousers, matching the four-point leg lines.
+		if (ik >= Config.IK_Jumpsuits_Longsleeve_Longtrousers
+			&& ik <= Config.IK_Jumpsuits_Batsleeve_Longtrousers) {
 			if (footLMark == null) {
 				footLMark = makeBonesMark("footLMark", true, footL);
 			}
@@ -2243,7 +2249,7 @@ LineRenderer makeLineRenderer(string name) {
 	GameObject prefab = Instantiate(Resources.Load("Prefabs/LineRenderer")) as GameObject;
 	prefab.name = tryonObject.name+"_"+name;
 	// BindToTarget is set to bind only x and y, so this z stays for the life of the mark.
-	prefab.transform.position = new Vector3(0, 0, -1750);
+	prefab.transform.position = new Vector3(0, 0, CombineTryonController.TopLayerDepth);
 	U3DUtils.SetLayerRecursively(prefab.transform, "UI");
 	return prefab.GetComponent<LineRenderer>();
 }
@@ -2253,7 +2259,7 @@ LineRenderer makeLineRenderer(string name) {
 GameObject makeBonesMark(string name, bool colliderEnabled, Transform bindTarget) {
 	GameObject prefab = Instantiate(Resources.Load("Prefabs/BonesMark")) as GameObject;
 	prefab.name = tryonObject.name+"_"+name;
-	prefab.transform.position = new Vector3(0, 0, -1750);
+	prefab.transform.position = new Vector3(0, 0, CombineTryonController.TopLayerDepth);
 	// Marks created with the collider off (thighs, neck bottom) serve only as line anchors.
 	// OnFingerDown has no branch for them.
 	prefab.collider.enabled = colliderEnabled;
