@@ -306,8 +306,8 @@ public abstract class BaseController : MonoBehaviour {
 			
 		mLoadTaskTable.Add(task.url, task);
 	
-		OnTexture2DLoadListener Texture2DLoadListener = new OnTexture2DLoadListener(this, task);
-		StartCoroutine(LoadManager.DoWWWLoad(tag, path, null, Texture2DLoadListener));
+		OnTexture2DLoadListener texture2DLoadListener = new OnTexture2DLoadListener(this, task);
+		StartCoroutine(LoadManager.DoWWWLoad(tag, path, null, texture2DLoadListener));
 	}
 	
 	public void LoadTexture2DFromHttp(string tag, string url, object data) {
@@ -329,8 +329,8 @@ public abstract class BaseController : MonoBehaviour {
 			
 		mLoadTaskTable.Add(task.url, task);
 	
-		OnTexture2DLoadListener Texture2DLoadListener = new OnTexture2DLoadListener(this, task);
-		StartCoroutine(LoadManager.DoWWWLoad(tag, url, null, Texture2DLoadListener));
+		OnTexture2DLoadListener texture2DLoadListener = new OnTexture2DLoadListener(this, task);
+		StartCoroutine(LoadManager.DoWWWLoad(tag, url, null, texture2DLoadListener));
 	}
 	
 	/*

@@ -38,8 +38,6 @@ public class CameraRenderObserver : MonoBehaviour
 	
 	void OnRenderImage(RenderTexture src, RenderTexture dest)
 	{
-		float startTime = Time.realtimeSinceStartup;
-
 		// Subscribers are responsible for writing src into dest; with none, src is copied as it is.
 		if (onRenderImageEvent != null)
 		{
@@ -49,8 +47,6 @@ public class CameraRenderObserver : MonoBehaviour
 		{
 			Graphics.Blit(src, dest);
 		}
-
-		float endTime = Time.realtimeSinceStartup;
 	}
 	#endregion unity method
 	

@@ -394,11 +394,11 @@ public class CombineTryonController : BaseController
 
 		sb.Append('}');
 
-		string r = sb.ToString();
-		LogUtil.Log(LogTag, "TryonData: \n"+r);
+		string tryonData = sb.ToString();
+		LogUtil.Log(LogTag, "TryonData: \n"+tryonData);
 		LogUtil.Log(LogTag, "saveTryonData finished, time="+(Time.realtimeSinceStartup - time));
 		if(PlatformMessageHandler.instance != null){
-			PlatformMessageHandler.instance.CallOnSaveTryonData(r);
+			PlatformMessageHandler.instance.CallOnSaveTryonData(tryonData);
 		}
 	}
 
@@ -814,8 +814,7 @@ public class CombineTryonController : BaseController
 		// Only the layer numbers are swapped. Depth and render queue follow in the next
 		// LateUpdate.
 		int layer = layer1.model.layer;
-		int layer11 = layer2.model.layer;
-		layer1.model.layer = layer11;
+		layer1.model.layer = layer2.model.layer;
 		layer2.model.layer = layer;
 
 		if(PlatformMessageHandler.instance != null){
@@ -1449,8 +1448,7 @@ public class CombineTryonController : BaseController
 		// enlarged, and its width is not limited. With a 1280-high window, a 1000x2560 image gives
 		// ratio 0.5 and is shown at 500x1280. An 800x1000 image gives 1.28, which is clamped to 1,
 		// so it stays 800x1000.
-		float ratioWidth = (float)maxHeight / (float)height; // 注意宽高方向取比值方式
-		float ratio = ratioWidth;
+		float ratio = (float)maxHeight / height; // 注意宽高方向取比值方式
 		if(ratio > 1f){
 			ratio = 1f;
 		}
@@ -1530,8 +1528,6 @@ public class CombineTryonController : BaseController
 	
 	protected virtual void onModelLoadFinished(ModelInfo model)
 	{
-		LoadTask task = GetLoadTask(model.path);
-
 		AssetBundle assetBundle = GetLoadedAssetBundle(model.path);
 
 		GameObject[] tryonObjects;

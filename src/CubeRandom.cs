@@ -48,7 +48,7 @@ public class CubeRandom : MonoBehaviour {
 				// The integer Range has an exclusive upper bound, so indices run from 3 to
 				// Length-2. This needs at least 5 nodes; with fewer the result falls outside that
 				// span.
-				random = (int)UnityEngine.Random.Range(3,g1.Length-1);
+				random = UnityEngine.Random.Range(3,g1.Length-1);
 			
 				for (int i = 0; i < g1.Length; i++) {
 					g1[i].active = false;

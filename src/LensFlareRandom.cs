@@ -64,8 +64,8 @@ public class LensFlareRandom : MonoBehaviour {
 			}
 			int count = flares.Length;
 			// Three draws with replacement, so one to three flares light up, depending on repeats.
-			int num = 3;
-			for (int i = 0; i < num; i++) {//再随机亮几个
+			int drawCount = 3;
+			for (int i = 0; i < drawCount; i++) {//再随机亮几个
 				int offset = Random.Range(0,count);
 				flares[offset].enabled = true;
 			}

@@ -131,9 +131,9 @@ public class Necklace2DIK : MonoBehaviour
 			float num = rightLeg.sqrMagnitude - toTargetW.sqrMagnitude - leftLeg.sqrMagnitude;
 			float denom = 2f * toTargetW.magnitude * leftLength;
 
-			float dteam = num / denom;
+			float cosAngle = num / denom;
 
-			leftAngle = -Mathf.Acos(dteam) * Mathf.Rad2Deg + toTargetAngle;
+			leftAngle = -Mathf.Acos(cosAngle) * Mathf.Rad2Deg + toTargetAngle;
 
 			//not a number error
 			if (!float.IsNaN(leftAngle))
@@ -156,9 +156,9 @@ public class Necklace2DIK : MonoBehaviour
 			num = toTargetW.sqrMagnitude + rightLeg.sqrMagnitude - leftLeg.sqrMagnitude;
 			denom = 2f * toTargetW.magnitude * rightLength;
 
-			dteam = num / denom;
+			cosAngle = num / denom;
 
-			rightAngle = -Mathf.Acos(dteam) * Mathf.Rad2Deg + toTargetAngle;
+			rightAngle = -Mathf.Acos(cosAngle) * Mathf.Rad2Deg + toTargetAngle;
 
 			//not a number error
 			if (!float.IsNaN(rightAngle))

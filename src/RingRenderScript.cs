@@ -163,8 +163,6 @@ public class RingRenderScript : MonoBehaviour {
     {
         if (null == mRenderTexture2 || null == additiveMaterial) return;
 		additiveMaterial.mainTexture = mRenderTexture2;
-        float timeT = Time.realtimeSinceStartup;
         Graphics.Blit(mRenderTexture2, dest, additiveMaterial);
-        timeT = Time.realtimeSinceStartup - timeT;
     }
 }

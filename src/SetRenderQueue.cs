@@ -46,7 +46,7 @@ public class SetRenderQueue : MonoBehaviour
 		}
 	}
 
-	void OnDestory()
+	void OnDestroy()
 	{
 	}
 	#endregion unity method

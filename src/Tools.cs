@@ -28,11 +28,11 @@ public class Tools{
 		if (target == null) {
 			return null;
 		}
-		FingerGestureEvent findger = target.GetComponent<FingerGestureEvent>();
-		if (findger == null) {
-			findger = target.AddComponent<FingerGestureEvent>();
+		FingerGestureEvent fingerGesture = target.GetComponent<FingerGestureEvent>();
+		if (fingerGesture == null) {
+			fingerGesture = target.AddComponent<FingerGestureEvent>();
 		}
-		return findger;
+		return fingerGesture;
 	}
 	
 	public static BindToTarget EnsureBindToTargetComponent(GameObject target) {

@@ -8,15 +8,15 @@ public sealed class U3DUtils
 {
     public static GameObject CombineSkinnedMeshes(GameObject source)
     {
-        GameObject hr_inst3 = UnityEngine.Object.Instantiate(source) as GameObject;
+        GameObject copy = UnityEngine.Object.Instantiate(source) as GameObject;
 
         //remove cloth's SkinnedMeshRenderer
-        Transform[] t = hr_inst3.GetComponentsInChildren<Transform>();
+        Transform[] t = copy.GetComponentsInChildren<Transform>();
 
         foreach (Transform t2 in t)
         {
-            SkinnedMeshRenderer t3 = t2.GetComponent<SkinnedMeshRenderer>();
-            if (t3 != null && t2 != hr_inst3.transform)
+            SkinnedMeshRenderer skin = t2.GetComponent<SkinnedMeshRenderer>();
+            if (skin != null && t2 != copy.transform)
             {
                 // Unparenting first takes the renderer out of the hierarchy at once, because
                 // Destroy only runs at frame end and later child searches on the copy would still
@@ -59,7 +59,7 @@ public sealed class U3DUtils
 
             // The bone list is built per submesh, so a renderer with N submeshes appends its
             // matched bones N times; bone indices in the combined mesh rely on this ordering.
-            Transform[] ct = hr_inst3.GetComponentsInChildren<Transform>();
+            Transform[] ct = copy.GetComponentsInChildren<Transform>();
             for (int sub = 0; sub < smr.sharedMesh.subMeshCount; sub++)
             {
                 foreach (Transform bone in smr.bones)
@@ -81,10 +81,10 @@ public sealed class U3DUtils
 
         // Only renderers below the copy's root were destroyed, so one on the root is reused here;
         // otherwise a fresh renderer is added.
-        SkinnedMeshRenderer clothSkin = hr_inst3.GetComponent<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer clothSkin = copy.GetComponent<SkinnedMeshRenderer>();
         if (clothSkin == null)
         {
-            clothSkin = hr_inst3.AddComponent<SkinnedMeshRenderer>();
+            clothSkin = copy.AddComponent<SkinnedMeshRenderer>();
         }
         clothSkin.sharedMesh = new Mesh();
         // mergeSubMeshes is false, so each submesh stays apart and keeps its own material;
@@ -95,7 +95,7 @@ public sealed class U3DUtils
 
         Debug.Log("" + clothSkin.bones.Length + "; " + clothSkin.sharedMesh.bindposes.Length);
 
-        return hr_inst3;
+        return copy;
     }
 
     public static void SetLayerRecursively(Transform transform, int layer)
@@ -293,7 +293,6 @@ public sealed class U3DUtils
 
     public static void DestroyAllChilds(Transform transform)
     {
-        int count = 0;
         // Each child is unparented before destruction so childCount drops right away; without that
         // the loop would never end, since Destroy is deferred.
         while (transform.childCount > 0)
@@ -301,7 +300,6 @@ public sealed class U3DUtils
             Transform child = transform.GetChild(0);
             child.parent = null;
             UnityEngine.Object.Destroy(child.gameObject);
-            count += 1;
         }
     }
 
@@ -473,7 +471,7 @@ public sealed class U3DUtils
         {
             // Level i is downscaled by 4*(i+1), but never below 8 pixels: a 512x256 source gives
             // 128x64, 64x32, 42x21, then 8x8 at the last level.
-            int tmp = 4 * (i + 1);
+            int divisor = 4 * (i + 1);
 
             // The last level is always 8x8, whatever the source size.
             if (i == blurCount - 1)
@@ -482,8 +480,8 @@ public sealed class U3DUtils
             }
             else
             {
-                int wBlur = Math.Max(width / tmp, 8);
-                int hBlur = Math.Max(height / tmp, 8);
+                int wBlur = Math.Max(width / divisor, 8);
+                int hBlur = Math.Max(height / divisor, 8);
 
                 blurTexture[i] = new RenderTexture(wBlur, hBlur, 2);
             }
